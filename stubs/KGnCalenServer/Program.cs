@@ -20,9 +20,8 @@ namespace KGnCalenServer
 
         public static void Main(string[] args)
         {
-            string direccion = args.Length > 0 ? args[0] : "localhost:8523";
-            Abrir(direccion);
-            Console.WriteLine("Escuchando en net.tcp://" + direccion + "/KGnCalenWCF");
+            ServiceHost host = Abrir(args.Length > 0 ? args[0] : "localhost:8523");
+            Console.WriteLine("Escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -28,6 +28,11 @@ namespace KGnCalenBD
         /// </summary>
         private object g_data_in;
         private object g_data_out;
+        /// <summary>
+        /// Holds the last company payload so that InicializaServer can select it again on a new
+        /// channel.
+        /// </summary>
+        private object g_empresa;
         private string g_Txterror;
         /// <summary>
         /// Holds the Set_Appserver arguments so that a reconnect rebuilds the channel with the same
@@ -37,8 +42,9 @@ namespace KGnCalenBD
         private string g_valueB;
 
         /// <summary>
-        /// On a communication failure or timeout it reconnects and retries once. A second failure
-        /// is not caught here and reaches COM as an unwrapped exception.
+        /// On a communication failure it reconnects and retries once. A second failure is not
+        /// caught here and reaches COM as an unwrapped exception. On a timeout it reconnects but
+        /// does not resend, because the server may already have applied the Delta.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         { 
@@ -71,15 +77,10 @@ namespace KGnCalenBD
                 else
                     return oRes;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Ex)
             {
                 InicializaServer();
-                object oRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (oRes == null)
-                    return DBNull.Value;
-                else
-                    return oRes;
+                throw (new COMException(Ex.GetType().FullName + Message));
             }
 
             catch (Exception Ex)
@@ -540,8 +541,8 @@ namespace KGnCalenBD
         }
 
         /// <summary>
-        /// Company selection is kept in the server session, so it is lost when the channel is
-        /// rebuilt on reconnect.
+        /// Company selection is kept in the server session, so InicializaServer selects it again
+        /// when the channel is rebuilt on reconnect.
         /// </summary>
         public void AsignaEmpresa(object pDataIN)
         {
@@ -552,6 +553,7 @@ namespace KGnCalenBD
                 arrpDataIN = (object[])pDataIN;
 
                 com.AsignaEmpresa(arrpDataIN);
+                g_empresa = pDataIN;
 
                 return;
 
@@ -575,8 +577,8 @@ namespace KGnCalenBD
         }
 
         /// <summary>
-        /// Retried once after a reconnect, just like AS_ApplyUpdates. The statement may therefore
-        /// run twice if the first attempt reached the server.
+        /// Retried once after a reconnect on a communication failure or timeout. The statement may
+        /// therefore run twice if the first attempt reached the server.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -663,6 +665,10 @@ namespace KGnCalenBD
             // and the caller retries anyway.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror)==1){
                 throw new COMException(g_Txterror);
+            }
+            if (g_empresa != null)
+            {
+                AsignaEmpresa(g_empresa);
             }
         }
 

@@ -180,7 +180,12 @@ namespace KGnCalenBD.Tests
             object salida;
             string error;
             Assert.Equal(0, cliente.EjecutarSQL(new object[] { "select 1" }, out salida, out error));
-            Assert.Equal(new object[] { "ana", null, "select 1" }, salida);
+            Assert.Equal(new object[] { "ana", "EMP01", "select 1" }, salida);
+
+            // Mono reports the restarted server as a timeout: the Delta is not sent again.
+            ReiniciarServidor();
+            Assert.Throws<COMException>(() => cliente.AS_ApplyUpdates("dspSinReenvio", delta, 0, out errores, ref owner));
+            Assert.Null(cliente.AS_GetRecords("dspSinReenvio", 1, out registros, 0, null, ref parametros, ref owner));
         }
     }
 }

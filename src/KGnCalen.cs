@@ -80,7 +80,7 @@ namespace KGnCalenBD
             catch (TimeoutException Ex)
             {
                 InicializaServer();
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
 
             catch (Exception Ex)
@@ -188,9 +188,9 @@ namespace KGnCalenBD
             }
             catch (TimeoutException Ex)
             {
-                // The text is the type name followed by the fixed inactivity Message, not the
+                // The text is the type name followed by the fixed MensajeInactividad, not the
                 // exception's own text.
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -216,12 +216,12 @@ namespace KGnCalenBD
             {
                 InicializaServer();
                 // Only communication failures are retried here. A timeout is reported through
-                // Message instead.
+                // MensajeInactividad instead.
                 return com.AS_GetProviderNames();
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -248,7 +248,7 @@ namespace KGnCalenBD
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -275,7 +275,7 @@ namespace KGnCalenBD
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -305,7 +305,7 @@ namespace KGnCalenBD
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -402,12 +402,12 @@ namespace KGnCalenBD
             catch (System.ServiceModel.CommunicationException Ex)
             {
                 // No reconnect happens here. Communication failures and timeouts both report the
-                // fixed inactivity Message.
-                throw (new COMException(Ex.GetType().FullName + Message));
+                // fixed MensajeInactividad.
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + Message));
+                throw (new COMException(Ex.GetType().FullName + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -416,7 +416,7 @@ namespace KGnCalenBD
         }
 
         /// <summary>
-        /// Not retried on a dropped connection. All transport errors report the inactivity Message.
+        /// Not retried on a dropped connection. All transport errors report MensajeInactividad.
         /// </summary>
         public DateTime BuscarFechaServidor()
         {
@@ -436,11 +436,11 @@ namespace KGnCalenBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -461,11 +461,11 @@ namespace KGnCalenBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -497,11 +497,11 @@ namespace KGnCalenBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -528,11 +528,11 @@ namespace KGnCalenBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -564,11 +564,11 @@ namespace KGnCalenBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (TimeoutException Ex)
             {
-                throw (new COMException(Ex.GetType().FullName + "  " + Message));
+                throw (new COMException(Ex.GetType().FullName + "  " + MensajeInactividad));
             }
             catch (Exception Ex)
             {
@@ -650,7 +650,7 @@ namespace KGnCalenBD
         /// Fixed user-facing text appended to most transport-error reports in place of the
         /// exception message.
         /// </summary>
-        string Message= "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string MensajeInactividad= "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Reintentar conexion al servidor si se cae la conexion

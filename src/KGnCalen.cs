@@ -584,18 +584,18 @@ namespace KGnCalenBD
         {
             try
             {
-                object[] pDataIN1;
+                object[] arrpDataIN;
 
-                    pDataIN1 = (object[])pDataIN;
-                    object[] pDataOUT1;
+                arrpDataIN = (object[])pDataIN;
+                object[] arrpDataOUT;
 
-                    int INTres = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                int intRes = com.EjecutarSQL(arrpDataIN, out arrpDataOUT, out pStError);
 
-                    pDataOUT = pDataOUT1;
+                pDataOUT = arrpDataOUT;
 
                 
 
-                return INTres;
+                return intRes;
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -608,16 +608,16 @@ namespace KGnCalenBD
                 InicializaServer();
                 
                 {
-                    object[] pDataIN1;
+                    object[] arrpDataIN;
 
-                    pDataIN1 = (object[])pDataIN;
-                    object[] pDataOUT1;
+                    arrpDataIN = (object[])pDataIN;
+                    object[] arrpDataOUT;
 
-                    int INTres = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                    int intRes = com.EjecutarSQL(arrpDataIN, out arrpDataOUT, out pStError);
 
-                    pDataOUT = pDataOUT1;
+                    pDataOUT = arrpDataOUT;
 
-                    return INTres;
+                    return intRes;
                 }
             }
             catch (TimeoutException)
@@ -625,18 +625,18 @@ namespace KGnCalenBD
                 InicializaServer();
 
                 {
-                    object[] pDataIN1;
+                    object[] arrpDataIN;
 
-                    pDataIN1 = (object[])pDataIN;
-                    object[] pDataOUT1;
+                    arrpDataIN = (object[])pDataIN;
+                    object[] arrpDataOUT;
 
-                    int INTres = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                    int intRes = com.EjecutarSQL(arrpDataIN, out arrpDataOUT, out pStError);
 
-                    pDataOUT = pDataOUT1;
+                    pDataOUT = arrpDataOUT;
 
 
 
-                    return INTres;
+                    return intRes;
                 }
             }
             catch (Exception Ex)

@@ -161,21 +161,21 @@ namespace KGnCalenBD
 
             // Any Data other than DBNull must be an object[]. Otherwise the cast throws before the
             // try block and reaches COM unwrapped.
-            object[] res;
+            object[] arrIn;
             if (!(Data is DBNull))
             {
-                res = (object[])Data;
+                arrIn = (object[])Data;
             }
             else
             {
-                res = new object[1];
-                res[0] = "";
+                arrIn = new object[1];
+                arrIn[0] = "";
             }
 
             try
             {
 
-                return com.AS_DataRequest(ProviderName, res);
+                return com.AS_DataRequest(ProviderName, arrIn);
             }
             catch (System.ServiceModel.FaultException Ex)
             {
@@ -184,7 +184,7 @@ namespace KGnCalenBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName,res);
+                return com.AS_DataRequest(ProviderName,arrIn);
             }
             catch (TimeoutException Ex)
             {
@@ -331,9 +331,9 @@ namespace KGnCalenBD
 
                 // A payload that is not an object[] throws InvalidCastException, which reaches COM
                 // as a COMException.
-                object[] res = (object[])p_data_in;
+                object[] arrIn = (object[])p_data_in;
                 object[] arrRes;
-                int intRes= com.ProgramLogin(res, out arrRes, out p_txtError);
+                int intRes= com.ProgramLogin(arrIn, out arrRes, out p_txtError);
                 p_data_out = arrRes;
 
                 return intRes;

@@ -33,7 +33,7 @@ namespace KGnCalenBD
         /// channel.
         /// </summary>
         private object g_empresa;
-        private string g_Txterror;
+        private string g_txtError;
         /// <summary>
         /// Holds the Set_Appserver arguments so that a reconnect rebuilds the channel with the same
         /// values.
@@ -663,8 +663,8 @@ namespace KGnCalenBD
             // A result of 1 is treated as a failed re-login. Any other value counts as success. If
             // ProgramLogin returns 0 because of a connection failure, no exception is thrown here
             // and the caller retries anyway.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror)==1){
-                throw new COMException(g_Txterror);
+            if (ProgramLogin(g_data_in, out g_data_out, out g_txtError)==1){
+                throw new COMException(g_txtError);
             }
             if (g_empresa != null)
             {

@@ -424,10 +424,7 @@ namespace KGnCalenBD
             try
             {
 
-                DateTime dtDateResult = com.BuscarFechaServidor();
-
-
-                return dtDateResult;
+                return com.BuscarFechaServidor();
 
             }
             catch (System.ServiceModel.FaultException Ex)
@@ -517,9 +514,7 @@ namespace KGnCalenBD
 
                 arrpDataIN = (object[])pDataIN;
 
-                int intRes = com.GenerarRMT(arrpDataIN);
-           
-                return intRes;
+                return com.GenerarRMT(arrpDataIN);
 
             }
             catch (System.ServiceModel.FaultException Ex)
@@ -702,8 +697,7 @@ namespace KGnCalenBD
                 }
                 else
                 {
-                    ((System.ServiceModel.ICommunicationObject)
-                       ((System.ServiceModel.IClientChannel)com)).Close();
+                    ((System.ServiceModel.IClientChannel)com).Close();
                 }
             }
         }
